@@ -238,7 +238,7 @@ public class RunnerSmoothFollow : MonoBehaviour
         this.heightDamping = heightDampingOnEndOfLevel;
         this.rotationSnapTime = rotationSnapTimeOnEndOfLevel;
         this.distanceSnapTime = distanceSnapTimeOnEndOfLevel;
-        this.distanceMultiplier = distanceMultiplierOnDeath;
+        this.distanceMultiplier = distanceMultiplierEndOfLevel;
 
         endingView.RunEndingSceneView();
     }

@@ -50,4 +50,31 @@ public class GameTests
         Run(10f);
         AssertFrames(follow, runner, follow.distance + Speed * follow.distanceMultiplier, follow.height);
     }
+
+    [Fact]
+    public void EndOfLevelFramesItsTargetWithItsOwnValuesAndTurnsTheEndingViewOn()
+    {
+        RunnerSmoothFollow follow = HomeScene.Build();
+        follow.OnPlayerEndLevel(false);
+
+        Run(20f);
+        AssertFrames(follow, follow.targetOnEndOfLevel, follow.distanceOnEndOfLevel + Speed * follow.distanceMultiplierEndOfLevel, follow.heightOnEndOfLevel);
+        Assert.True(follow.endingView.endingCamera.activeSelf);
+    }
+
+    [Fact]
+    public void DeathIsIgnoredAfterTheEndOfLevelAndTheEndOfLevelWhileDead()
+    {
+        RunnerSmoothFollow ended = HomeScene.Build();
+        ended.OnPlayerEndLevel(false);
+        ended.OnPlayerDies(true);
+        ended.OnPlayerTakesCarton(true);
+        Assert.Same(ended.targetOnEndOfLevel, ended.target);
+
+        RunnerSmoothFollow dead = HomeScene.Build();
+        dead.OnPlayerDies(true);
+        dead.OnPlayerEndLevel(false);
+        Assert.Same(dead.targetOnDead, dead.target);
+        Assert.False(dead.endingView.endingCamera.activeSelf);
+    }
 }
